@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class MECapture : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+
+}

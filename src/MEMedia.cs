@@ -1,0 +1,25 @@
+using UnityEngine;
+
+[System.Serializable]
+public class MEMedia : MonoBehaviour
+{
+
+    public MEMedia()
+    {
+    }
+
+    public static void Init()
+    {
+
+    }
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class TriggerTotemBaseCapacity
+	: TriggerTotem
+{
+	void Start () 
+	{
+	
+	}
+	
+	void Update () 
+	{
+	
+	}
+}
