@@ -1,6 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+public enum CONTROLLER_STATE_t { IDLE, RUNNING, ROLLING, JUMPING, WALLSLIDING, WALLJUMPING, FALLING };
+public enum ContactType { EMPTY, GROUND, WALL };
+
 public class Contact
 {
 	public Collider collider;

@@ -1,5 +1,8 @@
 using UnityEngine;
 
+public enum MEAlignHorizontal { Left, Center, Right, Stretch };
+public enum MEAlignVertical { Top, Middle, Bottom, Stretch };
+
 public class MEFixedBackground : MESprite
 {
 	public MEAlignHorizontal m_hAlign;

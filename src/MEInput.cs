@@ -1,5 +1,8 @@
 using UnityEngine;
 
+public enum POINTER_STATE_t { EMPTY, PRESSED, DOWN, RELEASED, UP, DOUBLE, MULTI_PRESSED, MULTI_DOWN, GUILOCKED };
+public enum POINTER_TYPE_t { UNKNOW, MOUSE, TOUCH };
+
 public struct POINTER_INPUTS_s
 {
     public Vector2 position;

@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum JoystickMode { DIGITAL, ANALOG };
+
 public class MEJoystick : MonoBehaviour
 {
     public JoystickMode m_mode;

@@ -1,6 +1,8 @@
 using UnityEngine;
 using System;
 
+public enum LANGUAGES { AUTO, FR, EN, DE, ES };
+
 public class MELocale : ScriptableObject
 {
 

@@ -1,6 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+public enum MENU_STATUS_t { UNKNOW, ACTIVE, DISABLED, FADEIN, FADEOUT, POPUP };
+public enum MEFontStyle { Normal, Bold, Italic };
+
 [ System.Serializable ]
 public class FontSize {
   public string name;

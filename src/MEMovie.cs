@@ -1,5 +1,8 @@
 using UnityEngine;
 
+public enum MEMovieStatus { IDLE, LOADING, PLAYING, PAUSED, STOPPED, FINISHED, ERROR };
+public enum MEMovieError { NOERROR, FILENOTFOUND };
+
 public class MEMovie : MonoBehaviour
 {
 	private const string VIDEO_PATH = "Movies/";

@@ -1,5 +1,9 @@
 using UnityEngine;
 
+[System.Flags]
+public enum MEPopupType { Alert = 1, Confirm = 2, Transition = 4, Notif = 8, Load = 16 };
+public enum MEPopupState { Init, FadeIn, Showing, FadeOut, Closing };
+
 public struct MEPopup
 {
 	#region public property

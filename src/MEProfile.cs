@@ -2,6 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 
+public enum MENotificationStatus { NEW };
+
 /**
  * Singleton the profile of player
  * The profile is stored in PlayerPrefs

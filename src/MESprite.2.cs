@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 
+public enum MESpriteType { DEFAULT };
+
 //////////////
 /// FRAME COORD
 public struct FrameCoord {

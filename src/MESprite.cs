@@ -1,6 +1,14 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+public class pixelInfos
+{
+	public int m_pos_x;
+	public int m_pos_y;
+	public float m_alpha;
+	public float m_grayscale;
+}
+
 [RequireComponent(typeof(MeshFilter))]
 [RequireComponent(typeof(MeshRenderer))]
 public class MESprite : MEObject {

@@ -2,6 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
 
+public enum METEXT_STATUS_t { UNKNOW, EMPTY, LOADING, READY, NOFILE, XMLERROR, BADIDS };
+
 [ExecuteInEditMode]
 public class METext
 {

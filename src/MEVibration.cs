@@ -15,7 +15,8 @@ public class MEVibration : MonoBehaviour
     /* FUNCTIONS  */
     public static void Vibrate(float a_duration = 0.0f)
     {
-
+        if (IsVibrationAvailable())
+            Handheld.Vibrate();
     }
 
     private static void Update()
