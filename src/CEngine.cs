@@ -2,6 +2,9 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+public enum MEGameState { Game, Menu };
+public enum MEDeviceType { Unknow, PC, MAC, Android, iOs, WebBrowser };
+
 [ExecuteInEditMode()]
 public class CEngine : MonoBehaviour 
 {
@@ -12,7 +15,7 @@ public class CEngine : MonoBehaviour
 		{ 
 			if (Application.isPlaying)
 			{
-				m_settings = Resources.Load("Assets/CEngineSettings.asset",
+				m_settings = Resources.Load("CEngineSettings",
 					typeof(CEngineSettings)) as CEngineSettings;
 			}
 			return m_settings; 
@@ -135,6 +138,7 @@ public class CEngine : MonoBehaviour
 			// Input init
 			
 			MEInput.Init();
+			MELocale.Init(Settings.DefaultLanguage);
 			
 			m_movie = MEMovie.Instance;
 			

@@ -111,14 +111,15 @@ public class MEBundleManager : MonoBehaviour
 		}
 		else
 		{
-			if(!File.Exists(a_bundle.path))
+			string filePath = a_bundle.path.Replace("file://", string.Empty);
+			if(!File.Exists(filePath))
 			{
 				Debug.Log(a_bundle.path);
 				MEConsole.Log("[MEBundleManager] Bundle asset " + a_bundle.name + " not found - "+a_bundle.path, true);
 				return false;
 			}
 			Object[] readObjects = {};
-			a_bundle.AssetBundle = AssetBundle.CreateFromFile(a_bundle.path);
+			a_bundle.AssetBundle = AssetBundle.CreateFromFile(filePath);
 			if(a_bundle.AssetBundle == null)
 			{
 				MEConsole.Log("Bundle is empty/null", true);

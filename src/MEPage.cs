@@ -239,7 +239,7 @@ public class MEPage : MonoBehaviour
 			}
 		
 			if (element.type == ELEMENT_TYPE_t.BUTTON || element.type == ELEMENT_TYPE_t.CHECKBOX) {
-				if (element.DisplayElement(elementRect, a_focusable:false, a_layoutWeigth:1f, a_hasLibre:false)
+				if (element.DisplayElement(elementRect, a_editor:false, a_fontRatio:1f, a_disableForSelectBox:false)
 					&& (MEMenu.Status == MENU_STATUS_t.ACTIVE) && (MEMenu.IsReady)) {
 				
 					if(element.Active())
@@ -257,7 +257,7 @@ public class MEPage : MonoBehaviour
 					continue;
 				} 
 			}
- 			element.DisplayElement(elementRect, a_focusable:false, a_layoutWeigth:1f, a_hasLibre:HasSelectBoxOpened());
+ 			element.DisplayElement(elementRect, a_editor:false, a_fontRatio:1f, a_disableForSelectBox:HasSelectBoxOpened());
 		}
 	}
 
