@@ -568,7 +568,7 @@ public class ParamData
             {
                 dataListString = value as List<string>;
             }
-            else if (myType == typeof(int) || myType == typeof(uint))
+            else if (myType == typeof(int) || myType == typeof(uint) || myType.IsEnum)
             {
                 dataInt = value is uint ? unchecked((int)(uint)value) : (int)value;
             }

@@ -266,8 +266,9 @@ public class MEInput
                             }
                         }
                     }
-                    else
-                    {
+                }
+                else
+                {
                         if(m_oldPointerInputs.state == POINTER_STATE_t.DOWN || m_oldPointerInputs.state == POINTER_STATE_t.MULTI_DOWN)
                         {
                             m_curPointerInputs.state = POINTER_STATE_t.RELEASED;
@@ -276,7 +277,6 @@ public class MEInput
                         {
                             m_curPointerInputs.state = POINTER_STATE_t.UP;
                         }
-                    }
                 }
                 break;
 

@@ -95,7 +95,7 @@ public class MEView : MonoBehaviour
     {
         if (m_canZoom)
         {
-            transform.position = m_camera.ScreenToWorldPoint(a_position);
+            position = m_camera.ScreenToWorldPoint(a_position);
             m_zoom = (m_zoom == m_defaultZoom) ? m_defaultZoom / m_zoomFactor : m_defaultZoom;
         }
     }
