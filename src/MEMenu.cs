@@ -338,7 +338,7 @@ private void Init()
         }
     }
 
-  if( !m_initialized ) {
+  if( !m_initialized && GUISkin != null ) {
       Instance.PrepareGUISkin( ref m_skin );
   }
   GUI.skin = GUISkin;
@@ -840,7 +840,7 @@ public void DisplayPopUp()
 			popup.Update();
 
 			// May be required to update popup ,eg: after a tweening
-			m_popupList[ 0 ] = popup;    
+			if( m_popupList.Count > 0 && m_popupList[ 0 ].title == popup.title ) m_popupList[ 0 ] = popup;    
 		}    
      }
 }
