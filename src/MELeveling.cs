@@ -95,7 +95,7 @@ public class MELeveling : MonoBehaviour
             }
         }
 
-        return 0;
+        return levelXpList.Count;
     }
 
     public int GetMaxXp()

@@ -63,16 +63,17 @@ public class METext
 
 		if(!Instance.LoadXML(file))
 		{   
+            METEXT_STATUS_t failure = m_status == METEXT_STATUS_t.BADIDS ? METEXT_STATUS_t.BADIDS : METEXT_STATUS_t.NOFILE;
             if (a_lang != CEngine.Settings.DefaultLanguage)
             {
                 Debug.LogWarning("Unable to find " + file + ". Switch to default language.");
                 Init(CEngine.Settings.DefaultLanguage);
-                m_status = METEXT_STATUS_t.NOFILE;
+                m_status = failure;
             }
             else
             {
                 Debug.LogError("Unable to find " + file + ".");
-                m_status = METEXT_STATUS_t.NOFILE;
+                m_status = failure;
             }
         }
     }
