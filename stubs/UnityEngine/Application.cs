@@ -64,9 +64,11 @@ namespace UnityEngine
 			Reset();
 		}
 
+		// As Unity, writes the PlayerPrefs to disk when the application quits.
 		public static void Quit()
 		{
 			isQuitting = true;
+			PlayerPrefs.Save();
 		}
 
 		public static void LoadLevel(int index)
