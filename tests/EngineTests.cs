@@ -6,8 +6,9 @@ public class EngineTests
 	[Fact]
 	public void EngineStartSetsDeviceResolutionTextsAndDrivesInput()
 	{
-		Scene.Start(engine => { Application.platform = RuntimePlatform.OSXPlayer; Screen.width = 800; });
+		CEngine engine = Scene.Start(setup => { Application.platform = RuntimePlatform.OSXPlayer; Screen.width = 800; });
 		Scene.Frames(2);
+		Assert.True(engine.GetComponent<MESound>() != null && engine.GetComponent<AudioSource>() != null);
 		Assert.Equal(MEDeviceType.MAC, CEngine.DeviceType);
 		Assert.Equal(new Vector2(800, 768), CEngine.Resolution);
 		Assert.Equal(POINTER_TYPE_t.MOUSE, MEInput.PointerType);
