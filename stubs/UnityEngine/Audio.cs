@@ -7,24 +7,21 @@ namespace UnityEngine
 	{
 	}
 
-	// Plays nothing: records each clip played and the volume it was played at.
+	// Plays nothing: records each clip played.
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public float volume = 1;
 		public List<AudioClip> played = new List<AudioClip>();
-		public float lastVolume;
 
 		public void Play()
 		{
 			played.Add(clip);
-			lastVolume = volume;
 		}
 
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
 			played.Add(clip);
-			lastVolume = volume * volumeScale;
 		}
 	}
 }

@@ -108,8 +108,6 @@ namespace UnityEngine
 			GUIHost.Reset();
 			PlayerPrefs.Reset();
 			GL.Reset();
-			Physics.Reset();
-			Shader.Reset();
 		}
 
 		// Calls the named instance method (any visibility, most derived declaration), parameterless or taking arg.

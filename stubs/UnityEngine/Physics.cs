@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine): plain replacement, not Unity's code.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -109,21 +108,9 @@ namespace UnityEngine
 	public static class Physics
 	{
 		internal const float gravityY = -9.81f;
-		static HashSet<(int, int)> ignored = new HashSet<(int, int)>();
-
+		// No collision detection, so no layer pairs to ignore.
 		public static void IgnoreLayerCollision(int a, int b)
 		{
-			ignored.Add((Math.Min(a, b), Math.Max(a, b)));
-		}
-
-		public static bool GetIgnoreLayerCollision(int a, int b)
-		{
-			return ignored.Contains((Math.Min(a, b), Math.Max(a, b)));
-		}
-
-		internal static void Reset()
-		{
-			ignored.Clear();
 		}
 
 		// Slab test of the ray against every BoxCollider's world box (position + center, size); nearest wins.

@@ -70,11 +70,10 @@ namespace UnityEngine
 	{
 	}
 
-	// Named properties in dictionaries; "_Color" is color, "_MainTex" is mainTexture.
+	// Colours and textures by name ("_Color" is color, "_MainTex" is mainTexture); floats are not kept: nothing reads them.
 	public class Material : Object
 	{
 		Dictionary<string, Color> colors = new Dictionary<string, Color> { ["_Color"] = Color.white };
-		Dictionary<string, float> floats = new Dictionary<string, float>();
 		Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
 		public Shader shader { get; set; }
@@ -88,7 +87,7 @@ namespace UnityEngine
 		public Material(string source)
 		{
 			int a = source.IndexOf('"') + 1;
-			shader = new Shader { name = source.Substring(a, source.IndexOf('"', a) - a), source = source };
+			shader = new Shader { name = source.Substring(a, source.IndexOf('"', a) - a) };
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
@@ -96,8 +95,7 @@ namespace UnityEngine
 
 		public void SetColor(string name, Color c) { colors[name] = c; }
 		public Color GetColor(string name) { return colors.GetValueOrDefault(name); }
-		public void SetFloat(string name, float f) { floats[name] = f; }
-		public float GetFloat(string name) { return floats.GetValueOrDefault(name); }
+		public void SetFloat(string name, float f) { }
 		public void SetTexture(string name, Texture t) { textures[name] = t; }
 		public Texture GetTexture(string name) { return textures.GetValueOrDefault(name); }
 
@@ -110,22 +108,13 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		static Dictionary<string, Shader> found = new Dictionary<string, Shader>();
-		static Dictionary<string, Vector4> globals = new Dictionary<string, Vector4>();
-
-		public string source { get; internal set; }
 
 		public static Shader Find(string name)
 		{
 			return found.TryGetValue(name, out Shader s) ? s : found[name] = new Shader { name = name };
 		}
 
-		public static void SetGlobalVector(string name, Vector4 v) { globals[name] = v; }
-		public static Vector4 GetGlobalVector(string name) { return globals.GetValueOrDefault(name); }
-
-		internal static void Reset()
-		{
-			globals.Clear();
-		}
+		public static void SetGlobalVector(string name, Vector4 v) { }
 	}
 
 	public class Texture : Object
