@@ -840,7 +840,7 @@ public void DisplayPopUp()
 			popup.Update();
 
 			// May be required to update popup ,eg: after a tweening
-			if( m_popupList.Count > 0 && m_popupList[ 0 ].title == popup.title ) m_popupList[ 0 ] = popup;    
+			m_popupList[ 0 ] = popup;    
 		}    
      }
 }

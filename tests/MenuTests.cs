@@ -228,7 +228,12 @@ public class MenuTests
 		Scene.Frames();
 		Assert.NotNull(Scene.Drawn("Label", "Options"));
 		Assert.NotNull(Scene.Drawn("Label", "Loading"));
-		GUIHost.Click(new Vector2(50, 700));
+		Input.mousePosition = new Vector3(50, 68, 0);
+		Input.SetMouseButton(0, true);
+		GUIHost.QueueEvent(EventType.MouseDown, new Vector2(50, 700));
+		Scene.Frames(1);
+		Input.SetMouseButton(0, false);
+		GUIHost.QueueEvent(EventType.MouseUp, new Vector2(50, 700));
 		Scene.Frames();
 		Assert.Same(options, MEMenu.pageActive);
 		Assert.False(MEMenu.IsPopUpActive());

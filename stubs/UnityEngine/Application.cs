@@ -88,7 +88,7 @@ namespace UnityEngine
 		{
 			dataPath = Path.Combine(AppContext.BaseDirectory, "Assets");
 			streaming = null;
-			persistentDataPath = Path.Combine(Path.GetTempPath(), "mengine-" + Environment.ProcessId);
+			persistentDataPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");
 			Directory.CreateDirectory(persistentDataPath);
 			absoluteURL = "";
 			platform = RuntimePlatform.LinuxPlayer;

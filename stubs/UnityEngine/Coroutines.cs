@@ -37,7 +37,7 @@ namespace UnityEngine
 		public byte[] bytes { get; }
 		public string error { get; }
 		public bool isDone { get { return Time.frameCount > frame; } }
-		public AssetBundle assetBundle { get { return bytes == null ? null : bundle ??= new AssetBundle(bytes); } }
+		public AssetBundle assetBundle { get { return bundle ??= AssetBundle.Open(bytes); } }
 	}
 
 	// A zip file whose entries load as TextAssets.
@@ -46,14 +46,32 @@ namespace UnityEngine
 		readonly ZipArchive zip;
 		readonly List<Object> loaded = new List<Object>();
 
-		internal AssetBundle(byte[] data)
+		AssetBundle(ZipArchive zip)
 		{
-			zip = new ZipArchive(new MemoryStream(data));
+			this.zip = zip;
+		}
+
+		// Null for no data or data that is not a bundle (not a zip), as Unity gives.
+		internal static AssetBundle Open(byte[] data)
+		{
+			try
+			{
+				return data == null ? null : new AssetBundle(new ZipArchive(new MemoryStream(data)));
+			}
+			catch (InvalidDataException)
+			{
+				return null;
+			}
 		}
 
 		public static AssetBundle CreateFromFile(string path)
 		{
-			return File.Exists(path) ? new AssetBundle(File.ReadAllBytes(path)) { name = Path.GetFileNameWithoutExtension(path) } : null;
+			AssetBundle bundle = File.Exists(path) ? Open(File.ReadAllBytes(path)) : null;
+			if (bundle != null)
+			{
+				bundle.name = Path.GetFileNameWithoutExtension(path);
+			}
+			return bundle;
 		}
 
 		public Object[] LoadAll()

@@ -72,19 +72,20 @@ namespace UnityEngine
 			foreach (Event e in GUIHost.FrameEvents())
 			{
 				GUIHost.Begin(e);
-				Each("OnGUI");
+				Each("OnGUI", GUI.RunWindows);
 				GUIHost.End();
 			}
 			Input.EndFrame();
 		}
 
-		static void Each(string message)
+		static void Each(string message, Action after = null)
 		{
 			foreach (MonoBehaviour m in All<MonoBehaviour>())
 			{
 				if (m.enabled && m.started)
 				{
 					Send(m, message);
+					after?.Invoke();
 				}
 			}
 		}

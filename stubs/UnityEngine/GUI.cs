@@ -23,6 +23,7 @@ namespace UnityEngine
 		}
 
 		static readonly List<Area> areas = new List<Area>();
+		static readonly List<Action> windows = new List<Action>();
 
 		internal static Area Top
 		{
@@ -32,8 +33,22 @@ namespace UnityEngine
 		internal static void ResetLayout()
 		{
 			areas.Clear();
+			windows.Clear();
 			Push(Vector2.zero, 0, 0, Screen.width, false);
 			GUILayoutUtility.last = new Rect();
+		}
+
+		// As Unity collects windows, their functions run after the OnGUI that declared them.
+		internal static void AddWindow(Action window)
+		{
+			windows.Add(window);
+		}
+
+		internal static void RunWindows()
+		{
+			Action[] declared = windows.ToArray();
+			windows.Clear();
+			Array.ForEach(declared, window => window());
 		}
 
 		internal static void Push(Vector2 origin, float x, float y, float width, bool horizontal, params GUILayoutOption[] options)
@@ -260,16 +275,22 @@ namespace UnityEngine
 			return Window(id, r, func, text, GUI.skin.window, options);
 		}
 
-		// Content starts below the title (padding.top); the height grows to the content.
+		// In screen coordinates; the function runs after the OnGUI, its content starting below the title (padding.top),
+		// and the window drawn grows to the content.
 		public static Rect Window(int id, Rect r, GUI.WindowFunction func, string text, GUIStyle style, params GUILayoutOption[] options)
 		{
-			int at = GUIHost.Drawn.Count;
 			r.width = Clamp(r.width, options, "Width", "MinWidth", "MaxWidth");
-			RectOffset p = style.padding;
-			GUI.Push(GUI.Top.origin + new Vector2(r.x, r.y), p.left, p.top, r.width - p.left - p.right, false);
-			func(id);
-			r.height = Clamp(Math.Max(r.height, GUI.Pop().bottom + p.bottom), options, null, "MinHeight", "MaxHeight");
-			GUI.Draw("Window", r, text, at);
+			r.height = Clamp(r.height, options, null, "MinHeight", "MaxHeight");
+			GUI.AddWindow(() =>
+			{
+				int at = GUIHost.Drawn.Count;
+				RectOffset p = style.padding;
+				GUI.Push(new Vector2(r.x, r.y), p.left, p.top, r.width - p.left - p.right, false);
+				func(id);
+				Rect drawn = r;
+				drawn.height = Clamp(Math.Max(r.height, GUI.Pop().bottom + p.bottom), options, null, "MinHeight", "MaxHeight");
+				GUI.Draw("Window", drawn, text, at);
+			});
 			return r;
 		}
 

@@ -49,16 +49,18 @@ namespace UnityEngine
 			return text;
 		}
 
-		// Layout, Repaint, then each queued event preceded by its own Layout.
+		// Each queued event preceded by its own Layout, then Layout and Repaint last, as Unity orders them.
 		internal static IEnumerable<Event> FrameEvents()
 		{
-			List<Event> events = new List<Event> { new Event(EventType.Layout, mouse), new Event(EventType.Repaint, mouse) };
+			List<Event> events = new List<Event>();
 			foreach (Event e in queue)
 			{
 				events.Add(new Event(EventType.Layout, e.mousePosition));
 				events.Add(e);
 			}
 			queue.Clear();
+			events.Add(new Event(EventType.Layout, mouse));
+			events.Add(new Event(EventType.Repaint, mouse));
 			return events;
 		}
 

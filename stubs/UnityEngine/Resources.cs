@@ -22,6 +22,7 @@ namespace UnityEngine
 	{
 		static readonly string[] images = { ".png", ".jpg", ".jpeg" };
 		static readonly string[] movies = { ".ogv", ".ogg", ".mov", ".mp4", ".txt" };
+		static readonly string[] texts = { ".txt", ".xml" };
 
 		public static Object Load(string path, Type type)
 		{
@@ -44,7 +45,7 @@ namespace UnityEngine
 		static bool Fits(string ext, Type type)
 		{
 			return typeof(MovieTexture).IsAssignableFrom(type) ? movies.Contains(ext)
-				: typeof(Texture).IsAssignableFrom(type) ? images.Contains(ext) : ext != ".meta";
+				: typeof(Texture).IsAssignableFrom(type) ? images.Contains(ext) : type == typeof(TextAsset) ? texts.Contains(ext) : ext != ".meta";
 		}
 
 		static Object Make(string file, Type type)
