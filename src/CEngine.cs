@@ -282,7 +282,7 @@ public class CEngine : MonoBehaviour
 	
 	public void LogAction(string a_action, string a_value, bool a_logToServer = false)
 	{
-		MELogs.Log(a_action, a_value);
+		MELogs.Log(a_action, a_value, a_logToServer);
 	}
 	
 	public void ExitGame()

@@ -429,6 +429,8 @@ public class MEAction
 
     public void SetValue(string a_value)
     {
+        if(method == null || valueParams == null)
+            Init();
         if (m_isProperty && m_property != null)
         {
             m_property.SetValue(component, a_value.ToString(), null);

@@ -116,6 +116,7 @@ public class MEBundleManager : MonoBehaviour
 			{
 				Debug.Log(a_bundle.path);
 				MEConsole.Log("[MEBundleManager] Bundle asset " + a_bundle.name + " not found - "+a_bundle.path, true);
+				a_bundle.SetState(MEBundle.BundleState.ERROR);
 				return false;
 			}
 			Object[] readObjects = {};
@@ -214,8 +215,7 @@ public class MEBundleManager : MonoBehaviour
 	public static bool LoadBundle(string a_name)
 	{
 		MEBundle bundle = MEBundleManager.Instance.GetBundle(a_name);
-		MEBundleManager.Instance.LoadBundle(bundle);
-		return false;
+		return MEBundleManager.Instance.LoadBundle(bundle);
 	}
 	
 	public static void UnloadBundle(string a_name, bool a_unloadAll = true)

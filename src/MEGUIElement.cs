@@ -907,8 +907,6 @@ public class MEGUIElement
 
 	            case ELEMENT_TYPE_t.SELECTBOX:
 					style = MEMenu.GUISkin.box;
-					m_comboBox = new MEComboBox();
-					m_comboBox.SetActions(actions);
 					break;
 	                
 	            case ELEMENT_TYPE_t.DIAPOSITIVE:
@@ -950,6 +948,11 @@ public class MEGUIElement
                         ComputeAutoScroll();
                     }
                 }
+                break;
+
+            case ELEMENT_TYPE_t.SELECTBOX:
+                m_comboBox = new MEComboBox();
+                m_comboBox.SetActions(actions);
                 break;
                 
 			case ELEMENT_TYPE_t.AUTO_SCROLLVIEW:

@@ -415,7 +415,7 @@ public class MEInput
 
         if (m_oldPointerInputs.state == POINTER_STATE_t.DOUBLE)
         {
-            CEngine.View.Zoom(m_curPointerInputs.position);
+            CEngine.View.Zoom(m_oldPointerInputs.position);
         }
 
         m_lastFocus = m_focusLocker;

@@ -69,6 +69,11 @@ public class MEMovieClip : MESprite
 		if(m_spriteSheet != null && m_realFrameCount > (1f / m_spriteSheet.m_frameRate))
 		{
 			m_realFrameCount = 0;
+			if(m_currentAnimationNode != null && !m_currentAnimationNode.loop && m_curFrame == m_spriteSheet.Animations[m_curAnimation].y)
+			{
+				_NextAnimationInSequence();
+				return ;
+			}
 			m_curFrame = m_spriteSheet.GetNextFrame(m_curAnimation, m_curFrame);
 			SetFrameCoord(m_spriteSheet.GetFrameCoord(m_curFrame));
 		}
@@ -108,7 +113,7 @@ public class MEMovieClip : MESprite
 	public void SetFrame(int a_frameID, bool a_play = false)
 	{
 		m_play = a_play;
-		if(a_frameID > m_spriteSheet.m_frameCount)
+		if(a_frameID >= m_spriteSheet.m_frameCount)
 		{
 			Debug.LogWarning("You're trying to set a frame outside the spritesheet : " + a_frameID + " on "+name);
 			return ;
@@ -131,6 +136,7 @@ public class MEMovieClip : MESprite
 		if(animationNode != null && animationNode != m_currentAnimationNode)
 		{
 			m_currentAnimationNode = animationNode;
+			SetAnimation(a_animationName);
 			return true;
 		}
 		return false;

@@ -218,9 +218,13 @@ public class MEProfile : MonoBehaviour
 		// erase profile data
 		foreach (PROFILE_DATA_t data2 in Enum.GetValues(typeof(PROFILE_DATA_t)))
 			PlayerPrefs.DeleteKey("PROFILE_" + data2.ToString());
+		foreach (CUSTOM_DATA custom in Instance.m_customFields)
+			PlayerPrefs.DeleteKey("PROFILE_CUSTOM_" + custom.name);
+		PlayerPrefs.DeleteKey("PROFILE_CUSTOMDATALIST");
 
 		// clean
 		Instance.m_data.Clear();
+		Instance.m_customFields.Clear();
 		Create();
 
 		MEConsole.Log("[MEProfile] Profile erased", true);

@@ -131,7 +131,7 @@ public class METext
 
 		m_texts.TryGetValue(a_textID, out result);
 		
-		return result;
+		return result ?? string.Empty;
 	}
 
     public static string GetText(string a_textName)

@@ -91,6 +91,10 @@ public class ActionTests
 		Assert.Equal("Erreur réseau", label.GetStringValue());
 		label.SetValue("other");
 		Assert.Equal("other", board.Label);
+		MEAction loaded = Loaded(board, "Label");
+		typeof(MEAction).GetField("m_isProperty", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loaded, true);
+		loaded.SetValue("fresh");
+		Assert.Equal("fresh", board.Label);
 		MEAction score = new MEAction(board) { method = typeof(Board).GetProperty("Score").GetGetMethod() };
 		Assert.True(score.IsProperty);
 		Assert.Equal("Score", score.methodSignature);

@@ -11,7 +11,7 @@ public class DataTests
 	public static string TempData(params string[] a_files)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "me-c-" + Guid.NewGuid().ToString("N")), shipped = Path.Combine(AppContext.BaseDirectory, "Assets");
-		string[] copies = Directory.GetFiles(shipped, "*", SearchOption.AllDirectories).SelectMany(f => new[] { Path.GetRelativePath(shipped, f), File.ReadAllText(f) }).ToArray();
+		string[] copies = Directory.GetFiles(shipped, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".png")).SelectMany(f => new[] { Path.GetRelativePath(shipped, f), File.ReadAllText(f) }).ToArray();
 		string[] all = copies.Concat(a_files).ToArray();
 		for (int i = 0; i < all.Length; i += 2)
 		{
@@ -79,6 +79,12 @@ public class DataTests
 		Scene.Start(engine => Application.dataPath = data);
 		Assert.Equal(METEXT_STATUS_t.BADIDS, METext.Status);
 		Assert.Equal("Erreur", METext.GetText("_networkError"));
+		data = TempData("Resources/CEngineSettings.asset", "DefaultLanguage: ES");
+		Scene.Start(engine => { Application.dataPath = data; engine.m_internetIsRequired = true; Application.internetReachability = NetworkReachability.NotReachable; });
+		Scene.Menu();
+		Scene.Frames(1);
+		Assert.Equal("", METext.GetText("_networkError"));
+		Assert.NotNull(Scene.Drawn("Window", ""));
 	}
 
 	[Fact]
@@ -142,6 +148,8 @@ public class DataTests
 		MEProfile.EraseProfile();
 		Assert.Equal("", MEProfile.pseudo);
 		Assert.Equal(0, MEProfile.Money);
+		Assert.Equal("", MEProfile.GetCustom("level"));
+		Assert.False(PlayerPrefs.HasKey("PROFILE_CUSTOMDATALIST") || PlayerPrefs.HasKey("PROFILE_CUSTOM_level"));
 		engine.ExitGame();
 		Scene.NewRun();
 		Assert.Equal("", MEProfile.pseudo);
@@ -155,8 +163,8 @@ public class DataTests
 		MELogs logs = new MELogs();
 		int all = logs.GetLogsCount(), opens = logs.GetLogsCount("open");
 		engine.LogAction("open", "menu");
-		engine.LogAction("open", "shop");
-		MELogs.Log("buy", 5, true);
+		Assert.Contains("SendToServer", Logged(() => engine.LogAction("open", "shop", true)));
+		MELogs.Log("buy", 5);
 		Assert.Equal(all + 3, logs.GetLogsCount());
 		Assert.Equal(opens + 2, logs.GetLogsCount("open"));
 		Assert.Equal(0, logs.GetLogsCount("none"));

@@ -192,7 +192,7 @@ public class GUIElementTests
 		Scene.Frames();
 		Assert.NotNull(Scene.Drawn("Label", "Shown"));
 		Assert.NotNull(Scene.Drawn("Label", "Hidden"));
-		Assert.Equal(200f, Scene.Drawn("Box", "").rect.y);
+		Assert.Equal(200f, Scene.Drawn("Box", "LockedMask").rect.y);
 		Scene.Click("Locked");
 		Assert.Equal(0, probe.hits);
 		Assert.Null(Scene.Drawn("Button", "Sound"));
@@ -203,7 +203,7 @@ public class GUIElementTests
 		Scene.Frames(1);
 		Assert.Null(Scene.Drawn("Label", "Shown"));
 		Assert.Null(Scene.Drawn("Label", "Hidden"));
-		Assert.Null(Scene.Drawn("Box", ""));
+		Assert.Null(Scene.Drawn("Box", "LockedMask"));
 		Scene.Click("Locked");
 		Assert.Equal(2, probe.hits);
 	}
@@ -214,7 +214,7 @@ public class GUIElementTests
 		MEGUIElement score = El("Score: ", ELEMENT_TYPE_t.TEXT, 0, 0), field = El("field", ELEMENT_TYPE_t.TEXTFIELD, 0, 100, a_text: ""), image = El("Image", ELEMENT_TYPE_t.IMAGE, 0, 200);
 		MEGUIElement colour = El("Colour", ELEMENT_TYPE_t.SELECTBOX, 300, 0), bar = El("Bar", ELEMENT_TYPE_t.PROGRESS_BAR, 300, 300);
 		bar.texture = pic;
-		bar.styleName = "box";
+		bar.styleName = colour.styleName = "box";
 		Build(null, score, field, image, colour, bar);
 		probe.Picture = pic;
 		With(With(score, "Look", MODIFIER_TYPE_t.STYLE), "Name", MODIFIER_TYPE_t.TEXT);

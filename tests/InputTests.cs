@@ -118,6 +118,14 @@ public class InputTests
 		Assert.Equal(POINTER_STATE_t.MULTI_DOWN, Touches(new Touch(TouchPhase.Moved, a, 1), new Touch(TouchPhase.Moved, b, 1)));
 		Assert.Equal(POINTER_STATE_t.MULTI_DOWN, Touches(new Touch(TouchPhase.Moved, a, 1), new Touch(TouchPhase.Moved, b, 1)));
 		Assert.Equal(POINTER_STATE_t.RELEASED, Touches());
+		CEngine.View.m_canZoom = true;
+		Scene.Frames(40);
+		Touches(new Touch(TouchPhase.Began, b, 1));
+		Touches(new Touch(TouchPhase.Ended, b, 1));
+		Touches(new Touch(TouchPhase.Began, b, 1));
+		Assert.Equal(POINTER_STATE_t.DOUBLE, Touches(new Touch(TouchPhase.Ended, b, 1)));
+		Touches();
+		Assert.Equal((b.x - 512) / 76.8f, CEngine.View.transform.position.x, 3);
 	}
 
 	[Fact]

@@ -44,7 +44,7 @@ public class MediaTests
 		Scene.Frames(1);
 		AssetBundle pack = manager.GetAssetBundle("pack");
 		Assert.Equal("hi pack", ((TextAsset)pack.LoadAll()[0]).text);
-		Assert.Null(manager.GetAssetBundle("raw"));
+		Assert.True(MEBundleManager.LoadBundle("raw"));
 		Assert.Equal("raw", manager.GetAssetBundle("raw").name);
 		MEBundleManager.UnloadBundle("pack");
 		Assert.True(pack == null);
@@ -54,16 +54,21 @@ public class MediaTests
 	}
 
 	[Fact]
-	public void MissingBundleEndsInErrorOrNotFound()
+	public void MissingOrBrokenBundleEndsInError()
 	{
-		StartWithRawBundle(Bundles());
+		string data = Bundles();
+		File.WriteAllText(data + "/StreamingAssets/junk.unity3d", "not a bundle");
+		StartWithRawBundle(data);
 		MEBundleManager manager = MEBundleManager.Instance;
 		MEBundleManager.LoadBundle("none");
+		MEBundleManager.LoadBundle("junk");
 		Scene.Frames(2);
-		MEBundle none = manager.m_assetBundles.Find(bundle => bundle.name == "none");
-		Assert.False(none.IsLoaded || none.isLoading);
-		Assert.False(manager.LoadBundle(manager.m_assetBundles[0]));
-		Assert.False(manager.m_assetBundles[0].IsLoaded);
+		MEBundle raw = manager.m_assetBundles[0];
+		Assert.False(manager.LoadBundle(raw));
+		Assert.False(raw.isLoading);
+		raw.name = "junk";
+		Assert.False(manager.LoadBundle(raw));
+		Assert.All(manager.m_assetBundles, bundle => Assert.False(bundle.IsLoaded || bundle.isLoading));
 	}
 
 	static void Mouse(bool a_down, int a_frames = 1)

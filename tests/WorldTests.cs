@@ -232,17 +232,20 @@ public class WorldTests
 		Assert.Equal(new Vector3(0.32f, 0.32f, 0), MeshOf(still).vertices[2]);
 		Texture2D hero = new Texture2D(32, 32) { name = "hero" };
 		Asset("hero", Clip4);
+		File.Copy(Path.Combine(AppContext.BaseDirectory, "Assets/Resources/LockedMask.png"), Path.Combine(Application.dataPath, "Resources/hero.png"), true);
 		still.UpdateTexture(hero);
 		still.SetAnimation("JUMP");
 		Assert.Equal(3, Shown(still, 2, 2));
 		Assert.Equal(4, still.FrameCount);
+		still.SetFrame(4);
+		Assert.Equal(3, Shown(still, 2, 2));
 	}
 
 	[Fact]
 	public void AnimationTreePlaysThroughLinkedNodesAndSequencesSkipTheCurrentOne()
 	{
 		Scene.Start();
-		MEMovieClip clip = Clip(Clip4, "IDLE,true,WALK\nWALK,true\nJUMP,false,WALK");
+		MEMovieClip clip = Clip(Clip4, "IDLE,true,WALK\nWALK,false,JUMP\nJUMP,true");
 		string Current()
 		{
 			return ((AnimationNode)Field(clip, "m_currentAnimationNode")).name;
@@ -256,9 +259,16 @@ public class WorldTests
 		clip.Play(Anim.JUMP);
 		Assert.Equal("WALK", Current());
 		Assert.Equal(new[] { "JUMP" }, Queued());
-		clip.PlaySequence(new List<ValueType> { Anim.WALK, Anim.IDLE, Anim.JUMP });
+		EngineHost.Frames(6);
+		Assert.Equal(2, Shown(clip, 2, 2));
+		EngineHost.Frames(3);
+		Assert.Equal("JUMP", Current());
+		Assert.Equal(3, Shown(clip, 2, 2));
+		clip.PlaySequence(new List<ValueType> { Anim.JUMP, Anim.IDLE, Anim.WALK });
 		Assert.Equal("IDLE", Current());
-		Assert.Equal(new[] { "JUMP" }, Queued());
+		Assert.Equal(new[] { "WALK" }, Queued());
+		EngineHost.Frames(30);
+		Assert.Equal("IDLE", Current());
 	}
 
 	[Fact]
