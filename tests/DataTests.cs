@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Xml;
 using UnityEngine;
 using Xunit;
@@ -11,12 +12,12 @@ public class DataTests
 	public static string TempData(params string[] a_files)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "me-c-" + Guid.NewGuid().ToString("N")), shipped = Path.Combine(AppContext.BaseDirectory, "Assets");
-		string[] copies = Directory.GetFiles(shipped, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".png")).SelectMany(f => new[] { Path.GetRelativePath(shipped, f), File.ReadAllText(f) }).ToArray();
-		string[] all = copies.Concat(a_files).ToArray();
-		for (int i = 0; i < all.Length; i += 2)
+		var files = Directory.GetFiles(shipped, "*", SearchOption.AllDirectories).Select(f => (path: Path.GetRelativePath(shipped, f), data: File.ReadAllBytes(f)))
+			.Concat(Enumerable.Range(0, a_files.Length / 2).Select(i => (path: a_files[2 * i], data: Encoding.UTF8.GetBytes(a_files[2 * i + 1]))));
+		foreach (var (path, data) in files)
 		{
-			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, all[i])));
-			File.WriteAllText(Path.Combine(dir, all[i]), all[i + 1]);
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, path)));
+			File.WriteAllBytes(Path.Combine(dir, path), data);
 		}
 		return dir;
 	}
