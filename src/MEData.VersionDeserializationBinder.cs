@@ -22,9 +22,11 @@ public sealed class VersionDeserializationBinder : SerializationBinder
 			typeToDeserialize = Type.GetType(String.Format("{0}, {1}",
 				typeName, assemblyName));
 
-			return typeToDeserialize;
+			if (typeToDeserialize != null)
+				return typeToDeserialize;
 		}
 
-		return null;
+		// only this assembly's types are read: a save file can't make any other object
+		throw new SerializationException("Type not allowed in a save file: " + typeName);
 	}
 }

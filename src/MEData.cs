@@ -132,6 +132,7 @@ public static class MEData
 		catch (System.Exception e)
 		{
 			MEConsole.Log("Parse xml Error = " + e.ToString() + "\n " + e.StackTrace, true);
+			return null;
 		}
 
 		return doc;
@@ -179,9 +180,8 @@ public static class MEData
 			a_path = Application.persistentDataPath;
 
 		string path = a_path + "/" + a_filename;
-		StreamWriter sw = File.CreateText(path);
-		sw.WriteLine(a_content);
-		sw.Close();
+		using (StreamWriter sw = File.CreateText(path))
+			sw.WriteLine(a_content);
 
 		Debug.Log("Writing " + a_content.Length + " characters to " + path);
 		return true;
@@ -204,22 +204,24 @@ public static class MEData
 	/** Load an object from file */
 	public static T ReadSerializedFile<T>(string a_filename)
 	{
-		Stream stream = File.Open(Application.persistentDataPath + "/" + a_filename, FileMode.Open);
-		BinaryFormatter b = new BinaryFormatter();
-		b.Binder = new VersionDeserializationBinder();
-		T a = (T)b.Deserialize(stream);
-		stream.Close();
-		return a;
+		using (Stream stream = File.Open(Application.persistentDataPath + "/" + a_filename, FileMode.Open))
+		{
+			BinaryFormatter b = new BinaryFormatter();
+			b.Binder = new VersionDeserializationBinder();
+			T a = (T)b.Deserialize(stream);
+			return a;
+		}
 	}
 
 	/** Save a file that contains at most one instance of an object */
 	public static bool SaveSerializedFile<T>(string a_filename, T a_content)
 	{
-		Stream stream = File.Open(Application.persistentDataPath + "/" + a_filename, FileMode.Create);
+		// serialized in memory first: a failure leaves the file as it was
+		MemoryStream stream = new MemoryStream();
 		BinaryFormatter binaryFormatter = new BinaryFormatter();
 		binaryFormatter.Binder = new VersionDeserializationBinder();
 		binaryFormatter.Serialize(stream, a_content);
-		stream.Close();
+		File.WriteAllBytes(Application.persistentDataPath + "/" + a_filename, stream.ToArray());
 		return true;
 	}
 }

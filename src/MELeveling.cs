@@ -50,7 +50,7 @@ public class MELeveling : MonoBehaviour
                 else
                     return new Vector2(levelXpList[a_level], float.PositiveInfinity);
             }
-            else
+            else if (levelXpList.Count > 0)
                 return new Vector2(levelXpList[levelXpList.Count - 1], float.PositiveInfinity);
         }
 

@@ -35,6 +35,14 @@ public class MELocale : ScriptableObject
                 case SystemLanguage.German:
                     a_lang = LANGUAGES.DE;
                     break;
+
+                case SystemLanguage.English:
+                    a_lang = LANGUAGES.EN;
+                    break;
+
+                case SystemLanguage.Spanish:
+                    a_lang = LANGUAGES.ES;
+                    break;
                 default:
                     a_lang = LANGUAGES.FR;
                     break;

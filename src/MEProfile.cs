@@ -157,6 +157,7 @@ public class MEProfile : MonoBehaviour
 				SetCustom(customData, PlayerPrefs.GetString("PROFILE_CUSTOM_" + customData));
 		}
 
+		m_data[PROFILE_DATA_t.LASTCONNECT] = DateTime.Today.ToShortDateString();
 		PlayerPrefs.SetString("PROFILE_" + PROFILE_DATA_t.LASTCONNECT.ToString(), DateTime.Today.ToShortDateString());
 
 		MEConsole.Log("[MEProfile] Loaded", false);
@@ -180,6 +181,7 @@ public class MEProfile : MonoBehaviour
 		m_data[PROFILE_DATA_t.OPTIONS_SOUND_EFFECTS_VOLUME] = MESound.VolumeEffect.ToString();
 		m_data[PROFILE_DATA_t.OPTIONS_SOUND_MUSIC_VOLUME] = MESound.VolumeMusic.ToString();
 		m_data[PROFILE_DATA_t.MONEY] = "0";
+		m_status = MEPROFILE_STATUS_t.LOADED;
 	}
 
 	/** Save profile data into PlayerPrefs */
@@ -191,6 +193,8 @@ public class MEProfile : MonoBehaviour
 	{
 		foreach (KeyValuePair<PROFILE_DATA_t, string> data in m_data)
 			PlayerPrefs.SetString("PROFILE_" + data.Key.ToString(), data.Value);
+		// the password stays in memory: it is never stored in clear
+		PlayerPrefs.DeleteKey("PROFILE_" + PROFILE_DATA_t.PASSWORD.ToString());
 
 		// custom datakeys
 		if (m_customFields.Count > 0)

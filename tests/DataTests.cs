@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Xml;
 using UnityEngine;
@@ -63,6 +64,9 @@ public class DataTests
 		File.WriteAllText(Path.Combine(data, "Resources/Locale/de.xml"), Texts("Netzfehler", "b", "c", "d", "OK", "Abbrechen"));
 		METext.ReInit();
 		Assert.Equal("Netzfehler", METext.GetText("_networkError"));
+		Application.systemLanguage = SystemLanguage.English;
+		MELocale.Init(LANGUAGES.AUTO);
+		Assert.Equal(LANGUAGES.EN, MELocale.Language);
 	}
 
 	[Fact]
@@ -111,6 +115,8 @@ public class DataTests
 		Assert.Equal(new MEVec2(3, 4), MEData.Deserialize<MEVec2>(MEData.Serialize(new MEVec2(3, 4))));
 		Assert.True(MEData.SaveSerializedFile("custom.bin", new MEProfile.CUSTOM_DATA("level", "3")));
 		Assert.Equal("3", MEData.ReadSerializedFile<MEProfile.CUSTOM_DATA>("custom.bin").value);
+		Assert.True(MEData.SaveSerializedFile("other.bin", new Version(1, 2)));
+		Assert.Throws<SerializationException>(() => MEData.ReadSerializedFile<Version>("other.bin"));
 	}
 
 	[Fact]
@@ -124,7 +130,7 @@ public class DataTests
 		Assert.Equal(3, MEData.GetFilesInDirectory("Resources/Locale", "/no/such/path").Count(f => f.StartsWith(data)));
 		XmlDocument doc = null;
 		Assert.Contains("Parse xml Error", Logged(() => doc = MEData.LoadXML("<texts><locale></texts>")));
-		Assert.Null(doc.DocumentElement);
+		Assert.Null(doc);
 		Assert.Null(MEData.LoadXMLFromPath("Locale/none"));
 		Assert.Null(MEData.Deserialize<string>(""));
 	}
@@ -154,7 +160,7 @@ public class DataTests
 		engine.ExitGame();
 		Scene.NewRun();
 		Assert.Equal("", MEProfile.pseudo);
-		Assert.Equal(MEProfile.MEPROFILE_STATUS_t.CREATING, MEProfile.Status);
+		Assert.Equal(MEProfile.MEPROFILE_STATUS_t.LOADED, MEProfile.Status);
 	}
 
 	[Fact]

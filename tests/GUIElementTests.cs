@@ -272,7 +272,8 @@ public class GUIElementTests
 		Assert.Equal("pw", MEMenu.formData["again"]);
 		Assert.Equal("False", MEMenu.formData["news"]);
 		Assert.Equal("Doe", MEProfile.GetValue(MEProfile.PROFILE_DATA_t.LASTNAME));
-		Assert.Equal("pw", PlayerPrefs.GetString("PROFILE_PASSWORD"));
+		Assert.Equal("pw", MEProfile.password);
+		Assert.False(PlayerPrefs.HasKey("PROFILE_PASSWORD"));
 	}
 
 	[Fact]

@@ -20,7 +20,8 @@ namespace UnityEngine
 	{
 		English,
 		French,
-		German
+		German,
+		Spanish
 	}
 
 	public enum NetworkReachability
