@@ -68,7 +68,7 @@ public class MEAction
                 }
                 else
                 {
-                    if (m_property.CanWrite)
+                    if (m_property.CanRead)
                     {
                         m_method = m_property.GetGetMethod();
                     }
@@ -247,11 +247,11 @@ public class MEAction
 		{
 			if(method.GetParameters().Length == 0)
 			{
-				result += METext.GetText(method.Invoke(component, null).ToString());
+				result += METext.GetText(Convert.ToString(method.Invoke(component, null)));
 			}
 			else if(method.ReturnType != typeof(void))
 			{
-				result += METext.GetText(method.Invoke(component, valueParamListObject).ToString());
+				result += METext.GetText(Convert.ToString(method.Invoke(component, valueParamListObject)));
 			}
 			else
 			{

@@ -22,6 +22,7 @@ public class MEGUIElement
     public int                      selectedBoxIndex = 0;
     public bool                     selecteBoxCollapsed = false;
     private MEComboBox              m_comboBox;
+    private Texture2D               m_listHover;
 	public ELEMENT_TYPE_t			type;
     public BUTTON_TYPE_t            btype = BUTTON_TYPE_t.CUSTOM_FUNCTION;
 	public UnityEngine.Component	targetComponent;
@@ -95,6 +96,10 @@ public class MEGUIElement
             selectedBoxIndex = a_element.selectedBoxIndex;
             selecteBoxList = a_element.selecteBoxList;
             submitForm = a_element.submitForm;
+            diapositives = new List<UnityEngine.Texture>(a_element.diapositives);
+            m_toggleGroup = a_element.m_toggleGroup;
+            canScroll = a_element.canScroll;
+            scrollSpeed = a_element.scrollSpeed;
 		}
 	}
 	
@@ -106,6 +111,7 @@ public class MEGUIElement
 		if(state == ELEMENT_STATE_t.DISABLED)
 			return result;
 
+		GUIStyle unscaledStyle = style;
 		if(a_editor && style != null)
 		{
 			style = new GUIStyle(style);
@@ -414,7 +420,7 @@ public class MEGUIElement
             case ELEMENT_TYPE_t.TEXTFIELD:
                 if (style == null)
                 {
-                    style = MEMenu.GUISkin.textField;
+                    style = new GUIStyle(MEMenu.GUISkin.textField);
                 }
 
 
@@ -429,11 +435,11 @@ public class MEGUIElement
                         GUI.enabled = false;
                     }
 
-					style.fixedHeight = style.CalcSize(new GUIContent(GetDynamicTextValue(true))).y;
+					style.fixedHeight = style.CalcSize(new GUIContent(text)).y;
 
 					Rect rectForm = a_rect;
 					rectForm.y -= (style.fixedHeight - a_rect.height) / 2;
-					string value = GUI.TextField(rectForm, GetDynamicTextValue(true), maxLength, style);
+					string value = GUI.TextField(rectForm, text, maxLength, style);
 
                     if (a_disableForSelectBox)
                     {
@@ -681,10 +687,12 @@ public class MEGUIElement
                         }
                     }
 
+                    if (m_listHover == null)
+                        m_listHover = new Texture2D(2, 2);
                     GUIStyle listStyle = new GUIStyle();
                     listStyle.normal.textColor = Color.white;
                     listStyle.onHover.background =
-                    listStyle.hover.background = new Texture2D(2, 2);
+                    listStyle.hover.background = m_listHover;
                     listStyle.padding.left =
                     listStyle.padding.right =
                     listStyle.padding.top =
@@ -760,6 +768,8 @@ public class MEGUIElement
 
         if (!MEMenu.IsReady || state == ELEMENT_STATE_t.LOCKED)
             result = false;
+		if(a_editor && unscaledStyle != null)
+			style = unscaledStyle;
 		return result;
 	}
 
@@ -889,7 +899,7 @@ public class MEGUIElement
 					break;
 
 	            case ELEMENT_TYPE_t.TEXTFIELD:
-					style = MEMenu.GUISkin.textField;
+					style = new GUIStyle(MEMenu.GUISkin.textField);
 					break;
 
 

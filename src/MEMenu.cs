@@ -131,14 +131,14 @@ public static Object TargetObject
 {
     get
     { 
-        if( m_targetObject != null
-        && m_targetObject is MEObject ) {
-            ( m_targetObject as MEObject ).SetTargetObject( false );
-        }
         return m_targetObject;
     }
     set
     {
+        if( m_targetObject != null
+        && m_targetObject is MEObject ) {
+            ( m_targetObject as MEObject ).SetTargetObject( false );
+        }
         m_targetObject = value;
         if( m_targetObject is MEObject ) {
             ( m_targetObject as MEObject ).SetTargetObject( true );
@@ -538,7 +538,7 @@ public static void GotoPage( MEPage a_page, float a_delay ) {
     LockInputs();
 
     float displayTime = Time.time + a_delay;    
-    m_delayedPage.Add( displayTime, a_page );
+    m_delayedPage[ displayTime ] = a_page;
 }
 
 /// <summary>

@@ -417,7 +417,7 @@ public class MEPage : MonoBehaviour
 			bool bHasEquality = true;
 			foreach(MEGUIElement element in equalityFields)
 			{
-				if(passwordComparer == string.Empty)
+				if(element == equalityFields[0])
 					passwordComparer = element.text;
 				
 				if(passwordComparer != element.text)

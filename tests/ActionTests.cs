@@ -91,6 +91,9 @@ public class ActionTests
 		Assert.Equal("Erreur réseau", label.GetStringValue());
 		label.SetValue("other");
 		Assert.Equal("other", board.Label);
+		board.Label = null;
+		Assert.Equal("", label.GetStringValue());
+		Assert.Same(board.transform, new MEAction(board) { property = typeof(Board).GetProperty("transform") }.GetObjectValue());
 		MEAction loaded = Loaded(board, "Label");
 		typeof(MEAction).GetField("m_isProperty", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loaded, true);
 		loaded.SetValue("fresh");

@@ -115,6 +115,11 @@ public class GUIElementTests
 		Assert.Equal("secret", pwd.text);
 		Assert.NotNull(Scene.Drawn("PasswordField", "******"));
 		Assert.Equal("Hello\nworld", area.text);
+		MEGUIElement edited = El("Edited", ELEMENT_TYPE_t.IMAGE, 0, 0);
+		edited.style = new GUIStyle { fontSize = 10 };
+		edited.DisplayElement(edited.rect, true, 2f);
+		edited.DisplayElement(edited.rect, true, 2f);
+		Assert.Equal(10, edited.style.fontSize);
 	}
 
 	[Fact]
@@ -212,18 +217,20 @@ public class GUIElementTests
 	public void ValueModifiersFeedTextTextureStyleListsAndProgress()
 	{
 		MEGUIElement score = El("Score: ", ELEMENT_TYPE_t.TEXT, 0, 0), field = El("field", ELEMENT_TYPE_t.TEXTFIELD, 0, 100, a_text: ""), image = El("Image", ELEMENT_TYPE_t.IMAGE, 0, 200);
-		MEGUIElement colour = El("Colour", ELEMENT_TYPE_t.SELECTBOX, 300, 0), bar = El("Bar", ELEMENT_TYPE_t.PROGRESS_BAR, 300, 300);
+		MEGUIElement colour = El("Colour", ELEMENT_TYPE_t.SELECTBOX, 300, 0), bar = El("Bar", ELEMENT_TYPE_t.PROGRESS_BAR, 300, 300), greet = El("Hi ", ELEMENT_TYPE_t.TEXTFIELD, 0, 400);
 		bar.texture = pic;
 		bar.styleName = colour.styleName = "box";
-		Build(null, score, field, image, colour, bar);
+		Build(null, score, field, image, colour, bar, greet);
 		probe.Picture = pic;
 		With(With(score, "Look", MODIFIER_TYPE_t.STYLE), "Name", MODIFIER_TYPE_t.TEXT);
 		With(field, "Name", MODIFIER_TYPE_t.TEXT);
 		With(image, "Picture", MODIFIER_TYPE_t.TEXTURE);
 		With(With(colour, "Entries", MODIFIER_TYPE_t.LIST_VALUES), "Choice", MODIFIER_TYPE_t.LIST_SELECTION_VALUES);
 		With(bar, "Progress", MODIFIER_TYPE_t.NUMERIC_VALUE);
+		With(greet, "Name", MODIFIER_TYPE_t.TEXT).modifiers[0].m_doNotRepeat = true;
 		Scene.Frames();
 		Assert.NotNull(Scene.Drawn("Label", "Score: 42"));
+		Assert.Equal("Hi 42", greet.text);
 		Assert.Same(probe.Look, score.style);
 		Assert.Equal(200f, Scene.Drawn("DrawTexture", "pic").rect.y);
 		Assert.NotNull(Scene.Drawn("Button", "B"));
@@ -262,6 +269,11 @@ public class GUIElementTests
 		Assert.NotNull(Scene.Drawn("Label", "Les mots de passe ne correspondent pas."));
 		Assert.Equal("", again.text);
 		Assert.Empty(MEMenu.formData);
+		Scene.Click("OK");
+		Type(again, "pw");
+		Scene.Frames(1);
+		Scene.Click("Submit");
+		Assert.NotNull(Scene.Drawn("Label", "Les mots de passe ne correspondent pas."));
 		Scene.Click("OK");
 		Type(pwd, "pw");
 		Type(again, "pw");
