@@ -134,7 +134,7 @@ public class MEController : MonoBehaviour
 				if(IsRolling && m_state != CONTROLLER_STATE_t.WALLJUMPING && m_state != CONTROLLER_STATE_t.FALLING)
 					rigidbody.velocity += move * 1.0f;
 				else
-					rigidbody.position += move;
+					rigidbody.position += move * Time.deltaTime;
 		}
 		
 		if(m_state != CONTROLLER_STATE_t.WALLJUMPING)
@@ -215,7 +215,7 @@ public class MEController : MonoBehaviour
 		contacts.AddRange(a_collision.contacts);
 	}
 	
-	public void OnCollisioStay(Collision a_collision)
+	public void OnCollisionStay(Collision a_collision)
 	{
 		SetContact(a_collision);
 		contacts.AddRange(a_collision.contacts);
@@ -253,15 +253,15 @@ public class MEController : MonoBehaviour
 				SetGround(a_collision.collider);
 				m_state	= CONTROLLER_STATE_t.IDLE;
 				m_contact.type = ContactType.GROUND;
-				m_contact.position = a_collision.contacts[0].point;
-				m_contact.normal = a_collision.contacts[0].normal;
+				m_contact.position = contact.point;
+				m_contact.normal = contact.normal;
 			}
 			else if(!Grounded)
 			{
 				m_state	= CONTROLLER_STATE_t.WALLSLIDING;
 				m_contact.type = ContactType.WALL;
-				m_contact.position = a_collision.contacts[0].point;
-				m_contact.normal = a_collision.contacts[0].normal;
+				m_contact.position = contact.point;
+				m_contact.normal = contact.normal;
 			}
 		}
 	}

@@ -211,11 +211,11 @@ public class MEInput
                 m_curPointerInputs.position = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
                 if (Input.GetMouseButton(0))
                 {
-                    m_curPointerInputs.state = m_oldPointerInputs.state == POINTER_STATE_t.EMPTY ? POINTER_STATE_t.PRESSED : POINTER_STATE_t.DOWN;
+                    m_curPointerInputs.state = (m_oldPointerInputs.state == POINTER_STATE_t.EMPTY || m_oldPointerInputs.state == POINTER_STATE_t.RELEASED || m_oldPointerInputs.state == POINTER_STATE_t.DOUBLE) ? POINTER_STATE_t.PRESSED : POINTER_STATE_t.DOWN;
                 }
                 else
                 {
-                    m_curPointerInputs.state = (m_oldPointerInputs.state == POINTER_STATE_t.DOWN) ? POINTER_STATE_t.RELEASED : POINTER_STATE_t.EMPTY;
+                    m_curPointerInputs.state = (m_oldPointerInputs.state == POINTER_STATE_t.PRESSED || m_oldPointerInputs.state == POINTER_STATE_t.DOWN) ? POINTER_STATE_t.RELEASED : POINTER_STATE_t.EMPTY;
                 }
                 break;
 
@@ -246,7 +246,7 @@ public class MEInput
                     /* TOUCH INPUTS */
                     if (Input.touchCount == 1)
                     {
-                        if (l_touch_0.tapCount == 1)
+                        if (l_touch_0.tapCount >= 1)
                         {
                             switch (l_touch_0.phase)
                             {

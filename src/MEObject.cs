@@ -58,7 +58,7 @@ public class MEObject : MonoBehaviour
 			
 			if(Mathf.Abs(sens.x) >= 1.0f)
 			{
-				m_funnyInertia = (m_funnyInertia * 10f + Mathf.Lerp(-1f, 1f, sens.x/10f)) / 11f;
+				m_funnyInertia = (m_funnyInertia * 10f + Mathf.Lerp(-1f, 1f, 0.5f + sens.x/20f)) / 11f;
 				m_funnyTimer = 1f;
 			}
 			else

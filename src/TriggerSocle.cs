@@ -53,7 +53,7 @@ public class TriggerSocle
 	}
 	public void OnTriggerExit(Collider a_collider)
 	{
-		if(a_collider.gameObject == LifePulse.Player.gameObject && m_state == TotemState.TS_UNUSED)
+		if(a_collider.gameObject == LifePulse.Player.gameObject && m_state == TotemState.TS_ACTIVATED)
 		{
 			m_state	= TotemState.TS_UNUSED;
 		}

@@ -122,8 +122,8 @@ public class InputTests
 		Scene.Frames(40);
 		Touches(new Touch(TouchPhase.Began, b, 1));
 		Touches(new Touch(TouchPhase.Ended, b, 1));
-		Touches(new Touch(TouchPhase.Began, b, 1));
-		Assert.Equal(POINTER_STATE_t.DOUBLE, Touches(new Touch(TouchPhase.Ended, b, 1)));
+		Touches(new Touch(TouchPhase.Began, b, 2));
+		Assert.Equal(POINTER_STATE_t.DOUBLE, Touches(new Touch(TouchPhase.Ended, b, 2)));
 		Touches();
 		Assert.Equal((b.x - 512) / 76.8f, CEngine.View.transform.position.x, 3);
 	}

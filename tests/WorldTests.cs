@@ -92,7 +92,7 @@ public class WorldTests
 		Input.SetKey(KeyCode.RightArrow, true);
 		float x = player.transform.position.x;
 		Scene.Frames(1);
-		Assert.Equal(x + 6, player.transform.position.x, 3);
+		Assert.Equal(x + 6 * Time.deltaTime, player.transform.position.x, 3);
 		Scene.Frames(8);
 		Assert.Equal(Color.green, player.renderer.material.color);
 		Assert.Equal(1, Shown(player, 3, 2));
@@ -101,7 +101,7 @@ public class WorldTests
 		Input.SetKey(KeyCode.LeftShift, true);
 		x = player.transform.position.x;
 		Scene.Frames(1);
-		Assert.Equal(x + 7.2f, player.transform.position.x, 3);
+		Assert.Equal(x + 7.2f * Time.deltaTime, player.transform.position.x, 3);
 		Input.SetKey(KeyCode.LeftControl, true);
 		Scene.Frames(1);
 		Assert.True(player.IsRolling);
@@ -128,6 +128,8 @@ public class WorldTests
 		Assert.True(body.velocity.x < -30);
 		Assert.Equal(Color.red, player.renderer.material.color);
 		Assert.Equal(4, Shown(player, 3, 2));
+		player.SendMessage("OnCollisionStay", new Collision(ground, new ContactPoint(Vector3.zero, Vector3.up)));
+		Assert.True(player.Grounded);
 	}
 
 	[Fact]
