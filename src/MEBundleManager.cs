@@ -178,6 +178,7 @@ public class MEBundleManager : MonoBehaviour
 			MEConsole.Log("Bundle "+bundle.name + " returned error : " + www.error, true);
 			bundle.SetState(MEBundle.BundleState.ERROR);
 		}
+		www.Dispose();
 	}
 	
 	protected MEBundle GetBundle(string a_name)

@@ -19,6 +19,7 @@ public class MEMovie : MonoBehaviour
 				if(goEngine == null)
 				{
 					Debug.LogWarning("No CEngine found");
+					return null;
 				}
 				m_instance = goEngine.GetComponent<MEMovie>();
 				if(m_instance==null)
@@ -106,6 +107,7 @@ public class MEMovie : MonoBehaviour
 					} else {
 						m_movieStatus = MEMovieStatus.LOADING;
 					}
+					return true;
 				}
 				else
 				{

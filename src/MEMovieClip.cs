@@ -17,7 +17,7 @@ public class MEMovieClip : MESprite
 	protected string m_curAnimation;
 	protected int m_curFrame;
 	
-	protected List<AnimationNode> m_animationNodeList;
+	protected List<AnimationNode> m_animationNodeList = new List<AnimationNode>();
 	protected List<AnimationLink> m_animationLinkList;
 	protected List<AnimationNode> m_animationSequence = new List<AnimationNode>();
 	protected AnimationNode m_currentAnimationNode;
@@ -315,7 +315,7 @@ public class MEMovieClip : MESprite
 		while(nextLine != null)
 		{
 			string[] animData = nextLine.Split(',');
-			if(animData.Length > 0)
+			if(animData.Length > 1)
 			{
 				AnimationNode animNode = new AnimationNode(animData[0], bool.Parse(animData[1]));
 				List<string> linkList = new List<string>();
@@ -353,6 +353,7 @@ public class MEMovieClip : MESprite
 		Texture2D frameTexture = new Texture2D((int)frameCoord.w, (int)frameCoord.h);
 		
 		frameTexture.SetPixels(baseTexture.GetPixels((int)frameCoord.x, (int)frameCoord.y, (int)frameCoord.w, (int)frameCoord.h));
+		frameTexture.Apply();
 		
 		return frameTexture;
 	}

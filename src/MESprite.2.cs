@@ -96,7 +96,7 @@ public class MESpriteSheet
 	
 	public Vector2 framesXY
 	{
-		get{ return new Vector2(m_textureSize.x/m_frameSize.x, m_frameCount % m_frameByRow); }
+		get{ return new Vector2(m_textureSize.x/m_frameSize.x, (m_frameCount + m_frameByRow - 1) / m_frameByRow); }
 	}
 	
 	public Dictionary<string, MEVec2> Animations
@@ -140,7 +140,7 @@ public class MESpriteSheet
 	
 	public int RecomputeFrameCount()
 	{
-		int maxFrame = 0;
+		int maxFrame = -1;
 		foreach(KeyValuePair<string, MEVec2> animation in m_animations)
 		{
 			if(animation.Value.y > maxFrame)
@@ -149,7 +149,8 @@ public class MESpriteSheet
 			}
 		}
 		
-		return maxFrame;
+		m_frameCount = maxFrame + 1;
+		return m_frameCount;
 	}
 
 	public FrameCoord GetFrameCoord(int a_frameId)
@@ -167,7 +168,7 @@ public class MESpriteSheet
 		if(!a_random)
 			return m_animations[a_animation].x;
 		
-		return UnityEngine.Random.Range(m_animations[a_animation].x, m_animations[a_animation].y);
+		return UnityEngine.Random.Range(m_animations[a_animation].x, m_animations[a_animation].y + 1);
 	}
 
 	public int GetNextFrame(string a_animation, int a_frameID)

@@ -285,6 +285,8 @@ public class MESprite : MEObject {
 	
 		tex.Apply();
 		
+		if(texture != m_texture)
+			Destroy(texture);
 		renderer.material.mainTexture = tex;
 	}
 	
@@ -313,6 +315,8 @@ public class MESprite : MEObject {
 	
 		tex.Apply();
 		
+		if(texture != m_texture)
+			Destroy(texture);
 		renderer.material.mainTexture = tex;
 	}
 	

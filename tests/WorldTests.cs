@@ -196,6 +196,9 @@ public class WorldTests
 	{
 		Scene.Start();
 		MEMovieClip clip = Clip(Clip4);
+		Assert.Equal(new Vector2(2, 2), clip.SpriteSheet.framesXY);
+		clip.Play(Anim.WALK);
+		clip.PlaySequence(new ValueType[] { Anim.JUMP });
 		Texture2D sheet = (Texture2D)clip.m_texture;
 		sheet.SetPixel(18, 5, Color.red);
 		Assert.Equal(0, Shown(clip, 2, 2));

@@ -34,10 +34,16 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] bytes { get; }
+		public byte[] bytes { get; private set; }
 		public string error { get; }
 		public bool isDone { get { return Time.frameCount > frame; } }
 		public AssetBundle assetBundle { get { return bundle ??= AssetBundle.Open(bytes); } }
+
+		// Releases the downloaded data; a bundle already taken stays loaded.
+		public void Dispose()
+		{
+			bytes = null;
+		}
 	}
 
 	// A zip file whose entries load as TextAssets.
