@@ -45,7 +45,7 @@ public class ActionTests
 	[Fact]
 	public void PressedIngameButtonRunsItsActionsWithTheirStoredParameters()
 	{
-		Scene.Start(engine => InputTests.Fresh());
+		Scene.Start();
 		Board board = NewBoard();
 		GameObject go = new GameObject("Button");
 		go.active = false;

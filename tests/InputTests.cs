@@ -44,7 +44,7 @@ public class InputTests
 	[Fact]
 	public void PressedObjectGetsMouseDownIsDraggedAndDroppedOrPutBack()
 	{
-		Scene.Start(engine => Fresh());
+		Scene.Start();
 		Crate crate = NewCrate();
 		Scene.Frames();
 		Pointer(0, 0, true);
@@ -70,7 +70,7 @@ public class InputTests
 	[Fact]
 	public void MouseStatesAndDoubleClickTiming()
 	{
-		Scene.Start(engine => Fresh());
+		Scene.Start();
 		Scene.Frames(25);
 		Assert.Equal(POINTER_STATE_t.PRESSED, Pointer(0, 0, true));
 		Assert.Equal(POINTER_STATE_t.DOWN, Pointer(0, 0, true));
@@ -94,7 +94,7 @@ public class InputTests
 	[Fact]
 	public void TouchPhasesAndMultiTouch()
 	{
-		Scene.Start(engine => { SystemInfo.deviceType = DeviceType.Handheld; Fresh(); });
+		Scene.Start(engine => SystemInfo.deviceType = DeviceType.Handheld);
 		Assert.Equal(POINTER_TYPE_t.TOUCH, MEInput.PointerType);
 		Vector2 a = new Vector2(100, 200), b = new Vector2(300, 400);
 		POINTER_STATE_t Touches(params Touch[] a_touches)
@@ -131,7 +131,7 @@ public class InputTests
 	[Fact]
 	public void MenuElementsAndLockingPagesLockPointerInput()
 	{
-		Scene.Start(engine => Fresh());
+		Scene.Start();
 		MEMenu menu = Scene.Menu();
 		MEGUIElement go = Scene.Element("Go", ELEMENT_TYPE_t.BUTTON, new Rect(0, 0, 200, 100));
 		MEPage hud = Scene.Page(menu, "Hud", go);

@@ -9,13 +9,14 @@ using Xunit;
 // Does the host's part for the tests, as example/Program.cs does: a scene around CEngine run by the host loop.
 public static class Scene
 {
-	// A new run: the stand-in reset (what was saved to the PlayerPrefs file stays), the engine's statics cleared, CEngine and a main camera with MEView built.
+	// A new run: the stand-in reset (what was saved to the PlayerPrefs file stays), the engine's statics and MEInput's pointer states cleared, CEngine and a main camera with MEView built.
 	public static CEngine NewRun(Action<CEngine> a_setup = null)
 	{
 		EngineHost.Reset();
 		((List<MEPopup>)typeof(MEMenu).GetField("m_popupList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		MEMenu.m_delayedPage.Clear();
 		MEInput.GUIUnlockInputs();
+		InputTests.Fresh();
 		GameObject engine = new GameObject("CEngine");
 		engine.active = false;
 		CEngine cengine = engine.AddComponent<CEngine>();

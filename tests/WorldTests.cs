@@ -279,7 +279,7 @@ public class WorldTests
 	[Fact]
 	public void ViewScrollsWithinItsSpeedZoomsOnDoubleClickAndFollowsItsTarget()
 	{
-		Scene.Start(engine => InputTests.Fresh());
+		Scene.Start();
 		MEView view = CEngine.View;
 		view.SetWorldSize(new Vector2(2048, 768));
 		Assert.Equal(new Rect(-1024, -384, 2048, 768), view.m_worldBounds);
