@@ -181,10 +181,10 @@ public class MEController : MonoBehaviour
 			break;
 			
 		case CONTROLLER_STATE_t.RUNNING:
-			renderer.material.color = Color.green;;
+			renderer.material.color = Color.green;
 			break;
 		case CONTROLLER_STATE_t.ROLLING:
-			renderer.material.color = Color.cyan;;
+			renderer.material.color = Color.cyan;
 			break;
 				
 		case CONTROLLER_STATE_t.WALLSLIDING:

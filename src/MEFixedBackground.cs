@@ -8,7 +8,7 @@ public class MEFixedBackground : MESprite
 	public MEAlignHorizontal m_hAlign;
 	public MEAlignVertical m_vAlign;
 
-	public bool m_referenceScreenRelative = true; // if set to false the background will be relative to the current resolution and not esigned resolution (iphone vs ipad)
+	public bool m_referenceScreenRelative = true; // if set to false the background will be relative to the current resolution and not designed resolution (iphone vs ipad)
 
 	public bool m_forceRatio = false;
 	public float m_forceRatioValue = 1f;
@@ -25,7 +25,7 @@ public class MEFixedBackground : MESprite
 
 		m_meshFilter = gameObject.GetComponent<MeshFilter>();
 
-		m_rawDimensions = new Vector2((float)m_texture.width, (float)m_texture.height) / MESprite.SizeRatio;
+		m_rawDimensions = new Vector2(m_texture.width, m_texture.height) / MESprite.SizeRatio;
 		if (m_fullTexture)
 		{
 			m_frameCoord.frame.Set(0f, 0f, 1f, 1f);

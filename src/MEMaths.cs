@@ -32,7 +32,7 @@ public struct MEVec2
 	{
 		get
 		{
-			return (int)Mathf.Sqrt((float)(x*x + y*y));
+			return (int)Mathf.Sqrt(x*x + y*y);
 		}
 	}
 	

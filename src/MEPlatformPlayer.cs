@@ -36,10 +36,10 @@ public class MEPlatformPlayer
 			break;
 				
 		case CONTROLLER_STATE_t.JUMPING:
-			m_movieClip.SetAnimation("JUMP");;
+			m_movieClip.SetAnimation("JUMP");
 			break;
 		case CONTROLLER_STATE_t.WALLJUMPING:
-			m_movieClip.SetAnimation("WALL_JUMP");;
+			m_movieClip.SetAnimation("WALL_JUMP");
 			break;
 				
 		case CONTROLLER_STATE_t.FALLING:
@@ -59,6 +59,6 @@ public class MEPlatformPlayer
 	
 	public override string GetState()
 	{
-		return m_state.ToString();;
+		return m_state.ToString();
 	}
 }

@@ -247,18 +247,18 @@ public class MESprite : MEObject {
 	{
 		List<pixelInfos> listOfPixelPositions = new List<pixelInfos>(); 
 
-		for(int hor = 0; hor < a_texture.height; hor++)
+		for(int y = 0; y < a_texture.height; y++)
     	{
-			for(int ver = 0; ver < a_texture.width; ver++)
+			for(int x = 0; x < a_texture.width; x++)
         	{
-            	Color curPixel = a_texture.GetPixel(ver,hor);
+            	Color curPixel = a_texture.GetPixel(x,y);
 				if(curPixel.r > (a_color.r - 0.25f) && curPixel.r < (a_color.r + 0.25f)) //needed to tweak the epsilon here
 					if(curPixel.g > (a_color.g - 0.25f) && curPixel.g < (a_color.g + 0.25f)) //needed to tweak the epsilon here
 						if(curPixel.b > (a_color.b - 0.25f) && curPixel.b < (a_color.b + 0.25f)) //needed to tweak the epsilon here
 						{
 							pixelInfos pi = new pixelInfos();
-							pi.m_pos_x = (int) ver;
-							pi.m_pos_y = (int) hor;
+							pi.m_pos_x = x;
+							pi.m_pos_y = y;
 							pi.m_alpha = curPixel.a;
 							pi.m_grayscale = curPixel.grayscale;
 							listOfPixelPositions.Add(pi);

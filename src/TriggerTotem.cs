@@ -57,7 +57,7 @@ public class TriggerTotem : Trigger
 	
 	public void LoadState()
 	{
-		if(PlayerPrefs.HasKey(m_name.ToString()))
+		if(PlayerPrefs.HasKey(m_name))
 			m_state = TotemState.TS_ACTIVATED;
 	}
 	
@@ -80,7 +80,7 @@ public class TriggerTotem : Trigger
 			m_state = TotemState.TS_ACTIVATED;
 			Shader.SetGlobalVector("_TotemPulse", new Vector4(Time.timeSinceLevelLoad - 0.5f, 5, 7.0f, 80.0f));
 			Shader.SetGlobalVector("_TotemPulseOrigin", transform.position);
-			PlayerPrefs.SetInt(m_name.ToString(), 1);
+			PlayerPrefs.SetInt(m_name, 1);
 			m_color.a = 1;
 			m_material.SetColor("_Color", m_color);
 			m_material.SetFloat("_StartTimer", Time.timeSinceLevelLoad - 0.5f);
