@@ -259,7 +259,7 @@ public class MEAction
 			}
 		}
 		
-		return result.ToString();
+		return result;
 	}
 	
 	public int GetIntValue()
@@ -517,7 +517,7 @@ public class ParamData
             }
             else if (myType == typeof(bool))
             {
-                return dataInt == 0 ? false : true;
+                return dataInt != 0;
             }
             else if (myType == typeof(int) || myType.IsEnum)
             {

@@ -100,14 +100,14 @@ public static class MEData
 	 */
 	public static XmlDocument LoadXMLFromPath(string a_path)
 	{
-		TextAsset tes = Resources.Load(a_path, typeof(TextAsset)) as TextAsset;
+		TextAsset textAsset = Resources.Load(a_path, typeof(TextAsset)) as TextAsset;
 
-		if (tes == null)
+		if (textAsset == null)
 		{
 			MEConsole.Log("Bug. a_path = " + a_path, true);
 		}
 
-		return LoadXML(tes);
+		return LoadXML(textAsset);
 	}
 
 	/**
@@ -124,10 +124,7 @@ public static class MEData
 
 		try
 		{
-			if (a_skipBOM)
-				doc.Load(txtstream);
-			else
-				doc.Load(txtstream);
+			doc.Load(txtstream);
 		}
 		catch (System.Exception e)
 		{
@@ -206,10 +203,9 @@ public static class MEData
 	{
 		using (Stream stream = File.Open(Application.persistentDataPath + "/" + a_filename, FileMode.Open))
 		{
-			BinaryFormatter b = new BinaryFormatter();
-			b.Binder = new VersionDeserializationBinder();
-			T a = (T)b.Deserialize(stream);
-			return a;
+			BinaryFormatter binaryFormatter = new BinaryFormatter();
+			binaryFormatter.Binder = new VersionDeserializationBinder();
+			return (T)binaryFormatter.Deserialize(stream);
 		}
 	}
 

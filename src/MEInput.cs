@@ -311,14 +311,8 @@ public class MEInput
             }
         }
 
-        /* Converted */
-
-        Vector2 l_convertedPosition = m_curPointerInputs.position;
-        l_convertedPosition.y = Screen.height - l_convertedPosition.y;
-
-
         /* Check for GUI */
-        if (m_guiLocked == true || ( m_curPointerInputs.state != POINTER_STATE_t.EMPTY && MEMenu.Instance.TestGUIElements(m_curPointerInputs.position)))
+        if (m_guiLocked || ( m_curPointerInputs.state != POINTER_STATE_t.EMPTY && MEMenu.Instance.TestGUIElements(m_curPointerInputs.position)))
         {
 
             if (IsMouseDown() && delta != Vector2.zero)
@@ -434,7 +428,7 @@ public class MEInput
         /* GUI BOX */
         GUI.Box(l_rect, "");
 
-        /* DEBUG TOGLLE */
+        /* DEBUG TOGGLE */
         m_displayDebug = GUI.Toggle(new Rect(0, 0, 256, 20),
                             m_displayDebug,
                             "Debug Inputs");

@@ -220,8 +220,8 @@ public class MEProfile : MonoBehaviour
 	public static void EraseProfile(bool a_notifications = false)
 	{
 		// erase profile data
-		foreach (PROFILE_DATA_t data2 in Enum.GetValues(typeof(PROFILE_DATA_t)))
-			PlayerPrefs.DeleteKey("PROFILE_" + data2.ToString());
+		foreach (PROFILE_DATA_t data in Enum.GetValues(typeof(PROFILE_DATA_t)))
+			PlayerPrefs.DeleteKey("PROFILE_" + data.ToString());
 		foreach (CUSTOM_DATA custom in Instance.m_customFields)
 			PlayerPrefs.DeleteKey("PROFILE_CUSTOM_" + custom.name);
 		PlayerPrefs.DeleteKey("PROFILE_CUSTOMDATALIST");

@@ -127,7 +127,7 @@ public class METext
 	
     public string GetText(uint a_textID)
 	{
-		string result = string.Empty;
+		string result;
 
 		m_texts.TryGetValue(a_textID, out result);
 		
@@ -175,5 +175,5 @@ public class METext
 
         return textList;
     }
-	#endregion FUNTIONS
+	#endregion FUNCTIONS
 }
