@@ -115,7 +115,7 @@ public class MEGUIElement
 		if(a_editor && style != null)
 		{
 			style = new GUIStyle(style);
-			style.fontSize = (int)((float)style.fontSize * a_fontRatio);
+			style.fontSize = (int)(style.fontSize * a_fontRatio);
 		}
 
 
@@ -194,13 +194,13 @@ public class MEGUIElement
                         if ((mustScroll && !MEInput.IsMouseDown()) || (Event.current.isMouse && Event.current.type == EventType.MouseUp))
                         {
                             scroll = vectResult;
-                            float resf = (int)(scroll.x / a_rect.width);
-                            resf = resf * a_rect.width;
+                            float snappedScroll = (int)(scroll.x / a_rect.width);
+                            snappedScroll = snappedScroll * a_rect.width;
                             if (scroll.x % a_rect.width > 0.5f * a_rect.width)
                             {
-                                resf += a_rect.width;
+                                snappedScroll += a_rect.width;
                             }
-                            tween = new METween(0.2f, scroll.x, resf);
+                            tween = new METween(0.2f, scroll.x, snappedScroll);
                             mustScroll = false;
                         }
                         else if (tween != null)
@@ -239,8 +239,8 @@ public class MEGUIElement
                                     action.ExecuteMethod();
                                 }
 
-                                float f = (scrollRect.height + 12) * ((float)selectedBoxIndex / selecteBoxList.Length) - a_rect.height * 0.5f;
-                                tween = new METween(0.2f, scroll.y, f);
+                                float targetScroll = (scrollRect.height + 12) * ((float)selectedBoxIndex / selecteBoxList.Length) - a_rect.height * 0.5f;
+                                tween = new METween(0.2f, scroll.y, targetScroll);
                             }
                         }
                         ++i;
@@ -439,16 +439,16 @@ public class MEGUIElement
 
 					Rect rectForm = a_rect;
 					rectForm.y -= (style.fixedHeight - a_rect.height) / 2;
-					string value = GUI.TextField(rectForm, text, maxLength, style);
+					string newText = GUI.TextField(rectForm, text, maxLength, style);
 
                     if (a_disableForSelectBox)
                     {
                         GUI.enabled = true;
                     }
 
-                    if (!value.Equals(text))
+                    if (!newText.Equals(text))
                     {
-                        text = value;
+                        text = newText;
                         foreach (MEModifier modifier in modifiers)
                         {
                             if (modifier.mtype == MODIFIER_TYPE_t.TEXT)
@@ -494,17 +494,16 @@ public class MEGUIElement
                         GUI.enabled = false;
                     }
 
-                    string value = string.Empty;
-                    value = GUI.PasswordField(a_rect, GetDynamicTextValue(), '*', maxLength, style);
+                    string newText = GUI.PasswordField(a_rect, GetDynamicTextValue(), '*', maxLength, style);
 
                     if (a_disableForSelectBox)
                     {
                         GUI.enabled = true;
                     }
 
-                    if (value != text)
+                    if (newText != text)
                     {
-                        text = value;
+                        text = newText;
                         foreach (MEModifier modifier in modifiers)
                         {
                             if (modifier.mtype == MODIFIER_TYPE_t.TEXT)
@@ -549,10 +548,10 @@ public class MEGUIElement
                         GUI.enabled = false;
                     }
 
-                    string value = GUI.TextArea(a_rect, GetDynamicTextValue(), maxLength, style);
-                    if (value != text)
+                    string newText = GUI.TextArea(a_rect, GetDynamicTextValue(), maxLength, style);
+                    if (newText != text)
                     {
-                        text = value;
+                        text = newText;
                         foreach (MEModifier modifier in modifiers)
                         {
                             if (modifier.mtype == MODIFIER_TYPE_t.TEXT)
@@ -640,7 +639,7 @@ public class MEGUIElement
                         {
                             selected = GUILayout.Toggle(m_activated, GetDynamicTextValue(), style);
                         }
-                        result = selected && !(previousSelected == selected);
+                        result = selected && previousSelected != selected;
                     }
 
                     if (a_disableForSelectBox)
@@ -666,7 +665,7 @@ public class MEGUIElement
                     {
                         selected = GUILayout.Toggle(selected, GetDynamicTextValue(), style);
                     }
-                    result = !(previousSelected == selected);
+                    result = previousSelected != selected;
                 }
                 break;
 
@@ -678,13 +677,9 @@ public class MEGUIElement
                 else
                 {
                     GUIContent[] comboBoxList = new GUIContent[selecteBoxList.Length];
-                    bool forceFixedList = false;
-                    if (forceFixedList == false)
+                    for (int i = 0; i < selecteBoxList.Length; ++i)
                     {
-                        for (int i = 0; i < selecteBoxList.Length; ++i)
-                        {
-                            comboBoxList[i] = new GUIContent(selecteBoxList[i]);
-                        }
+                        comboBoxList[i] = new GUIContent(selecteBoxList[i]);
                     }
 
                     if (m_listHover == null)
@@ -1054,8 +1049,8 @@ public class MEGUIElement
                         mustScroll = true;
                         selectedBoxIndex = val;
                         float height = style.CalcHeight(new GUIContent(text), rect.width);
-                        float f = (height + 12f) * selectedBoxIndex - rect.height * 0.6f;
-                        tween = new METween(0.2f, scroll.y, f);
+                        float targetScroll = (height + 12f) * selectedBoxIndex - rect.height * 0.6f;
+                        tween = new METween(0.2f, scroll.y, targetScroll);
                     }
 
 					if(m_comboBox != null)
@@ -1102,7 +1097,7 @@ public class MEGUIElement
     }
 
     public int toggleGroup { get { return m_toggleGroup; } set { m_toggleGroup = value; } }
-	public bool isSelectecBoxOpened { get { if(m_comboBox != null) return m_comboBox.isClickedComboButton; else return false; } }
+	public bool isSelectBoxOpened { get { if(m_comboBox != null) return m_comboBox.isClickedComboButton; else return false; } }
 
     public static void DrawProgressBar(Rect a_rect, Texture texture, float a_progress, string a_text, GUIStyle a_style)
     {

@@ -43,8 +43,8 @@ public class MEMenu : MonoBehaviour {
                                      MEPopupType.Load;             ///< Variable to allow/disallow popup type (for mobile)
   private List<MEPage> m_pageList = new List<MEPage>();                               ///< A list of pages of the menu
 
-  public AnimationCurve m_fadeInCurve  = new AnimationCurve();                           ///< the cruve used to fade in the GUI
-  public AnimationCurve m_fadeOutCurve = new AnimationCurve();                           ///< the cruve used to fade out the GUI
+  public AnimationCurve m_fadeInCurve  = new AnimationCurve();                           ///< the curve used to fade in the GUI
+  public AnimationCurve m_fadeOutCurve = new AnimationCurve();                           ///< the curve used to fade out the GUI
 
   /// <summary>
   /// Static reference to the list of MEPopup which be displayed on screen
@@ -296,9 +296,9 @@ private GUIStyle PrepareStyle( GUIStyle a_style, float a_ratio )
   GUIStyle style = new GUIStyle( a_style );
 
   if( style.fontSize == 0 ) {
-      style.fontSize = ( int )( (float)m_defaultFontSize * a_ratio ); }
+      style.fontSize = ( int )( m_defaultFontSize * a_ratio ); }
   else {
-      style.fontSize = ( int )( ( float )style.fontSize * a_ratio );
+      style.fontSize = ( int )( style.fontSize * a_ratio );
   }
 
   // If font not set, use default font
@@ -888,16 +888,15 @@ private void UpdateWindow( ref MEPopup window ) {
 	GUIStyle contentStyle = new GUIStyle( GUISkin.GetStyle( "PopUp Content" ) );
 	
 	contentStyle.wordWrap = false;
-    Vector2 baseDimensions = GUISkin.label.CalcSize( new GUIContent( window.title.text + window.text.text ) );   //get the length of the total text
-    baseDimensions = contentStyle.CalcSize( window.title ) * 1f;     //test only title    
+    Vector2 baseDimensions = contentStyle.CalcSize( window.title );     //test only title    
 	contentStyle.wordWrap = true;
 	
 	if( window.text.text != string.Empty ) {
 		contentStyle.wordWrap = false;
-		Vector2 o = contentStyle.CalcSize( window.text );
+		Vector2 textSize = contentStyle.CalcSize( window.text );
 		contentStyle.wordWrap = true;
 		
-		baseDimensions.x = Mathf.Max( baseDimensions.x, o.x );
+		baseDimensions.x = Mathf.Max( baseDimensions.x, textSize.x );
 	}
 
 	//limite/scale the width to the screen size * %scalefactor

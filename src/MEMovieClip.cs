@@ -22,7 +22,7 @@ public class MEMovieClip : MESprite
 	protected List<AnimationNode> m_animationSequence = new List<AnimationNode>();
 	protected AnimationNode m_currentAnimationNode;
 	
-	protected float m_realFrameCount;
+	protected float m_frameTime;
 	
 	public int FrameCount
 	{
@@ -65,10 +65,10 @@ public class MEMovieClip : MESprite
 	{
 		if(!m_play) return ;
 		
-		m_realFrameCount += Time.deltaTime;
-		if(m_spriteSheet != null && m_realFrameCount > (1f / m_spriteSheet.m_frameRate))
+		m_frameTime += Time.deltaTime;
+		if(m_spriteSheet != null && m_frameTime > (1f / m_spriteSheet.m_frameRate))
 		{
-			m_realFrameCount = 0;
+			m_frameTime = 0;
 			if(m_currentAnimationNode != null && !m_currentAnimationNode.loop && m_curFrame == m_spriteSheet.Animations[m_curAnimation].y)
 			{
 				_NextAnimationInSequence();
@@ -144,7 +144,7 @@ public class MEMovieClip : MESprite
 	
 	public void Play(ValueType a_anim = null)
 	{
-		List<AnimationNode> sequence = new List<AnimationNode>();
+		List<AnimationNode> sequence;
 		
 		if(a_anim == null)
 		{
@@ -220,15 +220,15 @@ public class MEMovieClip : MESprite
 		
 		if(currentAnimationNode != null && animationNode != null)
 		{
-	 		foreach(AnimationLink linkf in m_animationLinkList)
+	 		foreach(AnimationLink link in m_animationLinkList)
 			{
-				if(linkf.Contains(animationNode))
+				if(link.Contains(animationNode))
 				{
-					AnimationNode foundAnimationNode = linkf.GetLinkedNodeWith(animationNode);
+					AnimationNode foundAnimationNode = link.GetLinkedNodeWith(animationNode);
 					
-					foreach(AnimationLink links in m_animationLinkList)
+					foreach(AnimationLink backLink in m_animationLinkList)
 					{
-						if(links.Contains(foundAnimationNode) && links.GetLinkedNodeWith(foundAnimationNode) == currentAnimationNode)
+						if(backLink.Contains(foundAnimationNode) && backLink.GetLinkedNodeWith(foundAnimationNode) == currentAnimationNode)
 						{
 							animSequence.Insert(0, foundAnimationNode);
 							break ;
@@ -308,7 +308,7 @@ public class MEMovieClip : MESprite
 		m_animationNodeList = new List<AnimationNode>();
 		m_animationLinkList = new List<AnimationLink>();
 		
-		Dictionary<AnimationNode, List<string>> AnimationDictionnary = new Dictionary<AnimationNode, List<string>>();
+		Dictionary<AnimationNode, List<string>> linkedNames = new Dictionary<AnimationNode, List<string>>();
 
 		string nextLine = reader.ReadLine(); // Anim Data
 		
@@ -323,13 +323,13 @@ public class MEMovieClip : MESprite
 				{
 					linkList.Add(animData[i]);
 				}
-				AnimationDictionnary.Add(animNode, linkList);
+				linkedNames.Add(animNode, linkList);
 				m_animationNodeList.Add(animNode);
 			}
 			nextLine = reader.ReadLine();
 		}
 
-		foreach(KeyValuePair<AnimationNode, List<string>> entry in AnimationDictionnary)
+		foreach(KeyValuePair<AnimationNode, List<string>> entry in linkedNames)
 		{
 			foreach(string animationName in entry.Value)
 			{

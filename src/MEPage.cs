@@ -209,23 +209,23 @@ public class MEPage : MonoBehaviour
 			GUI.DrawTexture(m_backgroundRect, m_backgroundTexture);
 		}
 		
-		bool bFadeInCompleted = true;
+		bool bFadeCompleted = true;
 		switch (MEMenu.Status) {
 			case MENU_STATUS_t.FADEIN :
 				foreach (MEGUIElement el in m_elementsList){
-					if ((el.fade != MEElementFade.NONE) && (!(el.tween == null)) && (!el.tween.IsFinished)){
-						bFadeInCompleted = false;
+					if ((el.fade != MEElementFade.NONE) && (el.tween != null) && (!el.tween.IsFinished)){
+						bFadeCompleted = false;
 					}
 				}
-				if (bFadeInCompleted) MEMenu.Instance.FadeInCompleted();
+				if (bFadeCompleted) MEMenu.Instance.FadeInCompleted();
 				break;
 			case MENU_STATUS_t.FADEOUT :
 				foreach (MEGUIElement el in m_elementsList){
 					if ((el.fade != MEElementFade.NONE) && (!el.tween.IsFinished)){
-						bFadeInCompleted = false;
+						bFadeCompleted = false;
 					}
 				}
-				if (bFadeInCompleted) MEMenu.Instance.FadeOutCompleted();
+				if (bFadeCompleted) MEMenu.Instance.FadeOutCompleted();
 				break;
 		}
 		
@@ -365,7 +365,7 @@ public class MEPage : MonoBehaviour
 	{
 		foreach(MEGUIElement element in m_elementsList)
 		{
-			if(element.isSelectecBoxOpened)
+			if(element.isSelectBoxOpened)
 				return true;
 		}
 		return false;
@@ -384,8 +384,7 @@ public class MEPage : MonoBehaviour
 			foreach(MEGUIElement element in m_elementsList)
 			{
 				if( element.type != ELEMENT_TYPE_t.BUTTON
-				&&  element.type != ELEMENT_TYPE_t.IMAGE
-				&&  element.type != 0)
+				&&  element.type != ELEMENT_TYPE_t.IMAGE)
 				{
 					if (element.type == ELEMENT_TYPE_t.TEXTFIELD 
 						||  element.type == ELEMENT_TYPE_t.PASSWORDFIELD

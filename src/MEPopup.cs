@@ -133,11 +133,11 @@ public struct MEPopup
         GUILayout.BeginVertical(GUILayout.ExpandWidth(true));
         if (skin == null)
         {
-            GUIStyle tempStyle = MEMenu.GUISkin.GetStyle("Label") ;
-            tempStyle.alignment = TextAnchor.UpperCenter;
+            GUIStyle labelStyle = MEMenu.GUISkin.GetStyle("Label") ;
+            labelStyle.alignment = TextAnchor.UpperCenter;
             GUILayout.Label(title);
             GUILayout.Label(text);
-            tempStyle.alignment = TextAnchor.UpperLeft;
+            labelStyle.alignment = TextAnchor.UpperLeft;
         }else
         {
           	GUILayout.Label(title);
