@@ -46,7 +46,7 @@ public class GUIElementTests
 	static Texture2D pic = new Texture2D(8, 8) { name = "pic" };
 
 	// MEMenu sizes its safe frame once (static): let the next menu size it for its own screen.
-	public static void Reinit()
+	internal static void Reinit()
 	{
 		typeof(MEMenu).GetField("m_initialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 	}
