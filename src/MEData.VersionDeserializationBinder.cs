@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.Serialization;
 
@@ -15,6 +16,8 @@ public sealed class VersionDeserializationBinder : SerializationBinder
 			!string.IsNullOrEmpty(typeName))
 		{
 			Type typeToDeserialize = null;
+			Type frameworkType = Type.GetType(String.Format("{0}, {1}",
+				typeName, assemblyName));
 
 			assemblyName = Assembly.GetExecutingAssembly().FullName;
 
@@ -24,9 +27,23 @@ public sealed class VersionDeserializationBinder : SerializationBinder
 
 			if (typeToDeserialize != null)
 				return typeToDeserialize;
+			if (IsAllowed(frameworkType))
+				return frameworkType;
 		}
 
-		// only this assembly's types are read: a save file can't make any other object
+		// any other type is refused: a save file can't make any other object
 		throw new SerializationException("Type not allowed in a save file: " + typeName);
+	}
+
+	// besides this assembly's types: primitives, strings, and the framework's generic collections over allowed types
+	private static bool IsAllowed(Type a_type)
+	{
+		if (a_type == null)
+			return false;
+		if (a_type.Assembly == Assembly.GetExecutingAssembly() || a_type.IsPrimitive || a_type == typeof(string))
+			return true;
+		return a_type.IsGenericType && a_type.Namespace == "System.Collections.Generic" &&
+			(a_type.Assembly == typeof(List<>).Assembly || a_type.Assembly == typeof(SortedDictionary<,>).Assembly) &&
+			Array.TrueForAll(a_type.GetGenericArguments(), IsAllowed);
 	}
 }

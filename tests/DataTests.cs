@@ -115,6 +115,8 @@ public class DataTests
 		Assert.Equal(new MEVec2(3, 4), MEData.Deserialize<MEVec2>(MEData.Serialize(new MEVec2(3, 4))));
 		Assert.True(MEData.SaveSerializedFile("custom.bin", new MEProfile.CUSTOM_DATA("level", "3")));
 		Assert.Equal("3", MEData.ReadSerializedFile<MEProfile.CUSTOM_DATA>("custom.bin").value);
+		Assert.True(MEData.SaveSerializedFile("customs.bin", new System.Collections.Generic.List<MEProfile.CUSTOM_DATA> { new MEProfile.CUSTOM_DATA("level", "8"), new MEProfile.CUSTOM_DATA("skin", "red") }));
+		Assert.Equal(new[] { "8", "red" }, MEData.ReadSerializedFile<System.Collections.Generic.List<MEProfile.CUSTOM_DATA>>("customs.bin").Select(custom => custom.value));
 		Assert.True(MEData.SaveSerializedFile("other.bin", new Version(1, 2)));
 		Assert.Throws<SerializationException>(() => MEData.ReadSerializedFile<Version>("other.bin"));
 	}
