@@ -16,8 +16,7 @@ public sealed class VersionDeserializationBinder : SerializationBinder
 			!string.IsNullOrEmpty(typeName))
 		{
 			Type typeToDeserialize = null;
-			Type frameworkType = Type.GetType(String.Format("{0}, {1}",
-				typeName, assemblyName));
+			string fileAssemblyName = assemblyName;
 
 			assemblyName = Assembly.GetExecutingAssembly().FullName;
 
@@ -27,8 +26,11 @@ public sealed class VersionDeserializationBinder : SerializationBinder
 
 			if (typeToDeserialize != null)
 				return typeToDeserialize;
-			if (IsAllowed(frameworkType))
-				return frameworkType;
+			// else where the file names it, if it is allowed
+			typeToDeserialize = Type.GetType(String.Format("{0}, {1}",
+				typeName, fileAssemblyName));
+			if (IsAllowed(typeToDeserialize))
+				return typeToDeserialize;
 		}
 
 		// any other type is refused: a save file can't make any other object
